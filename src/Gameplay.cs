@@ -652,6 +652,7 @@ public class Gameplay : MonoBehaviour {
 		playerScore = 0;
 		
 		goButtonActivated = false;
+		fromMain2 = false;
 		
 		collided = false;
 		
