@@ -243,8 +243,11 @@ public class AudioManager : MonoBehaviour {
 		
 		// Picks one of the first 4 tracks, so music2 needs at least 4 entries. Clearing the flag
 		// keeps Update from restarting a track every frame.
-		GameMusicPlayer2.clip = music2[Random.Range(0,4)];
-		GameMusicPlayer2.gameObject.GetComponent<AudioSource>().Play();
+		if(musicEnabled)
+		{
+			GameMusicPlayer2.clip = music2[Random.Range(0,4)];
+			GameMusicPlayer2.gameObject.GetComponent<AudioSource>().Play();
+		}
 
 		switchMusic2 = false;
 

@@ -466,7 +466,7 @@ public class Gameplay : MonoBehaviour {
 				// The stop-time effect drops the music pitch by 0.015 per frame down to 0.45.
 				// speedBackMusic raises it again from 2.25 s, and normal enemy speed returns at 3
 				// s.
-				if(GameMusicPlayer.gameObject.GetComponent<AudioSource>().pitch > 0.45 && stopTimeTimer <= 2.9f)
+				if(GameMusicPlayer.gameObject.GetComponent<AudioSource>().pitch > 0.45 && stopTimeTimer <= 2.25f)
 				{
 					GameMusicPlayer.gameObject.GetComponent<AudioSource>().pitch -= 0.015f;
 				}

@@ -92,6 +92,10 @@ public class GameTests : IDisposable {
 		Assert.True(scene.audio.musicPlayer.isPlaying);
 		Assert.False(GameMusic.isPlaying);
 		Assert.Equal(1, PlayerPrefs.GetInt("musicEnabled", 0));
+		// Music turned off between the round end and the game-over track's start.
+		Gameplay.collided = true;
+		Run("wait 0.02", "music", "wait 1");
+		Assert.False(scene.audio.GameMusicPlayer2.isPlaying);
 	}
 
 	[Fact]
