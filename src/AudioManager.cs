@@ -33,12 +33,12 @@ public class AudioManager : MonoBehaviour {
 	public bool audioEnabled;
 	public bool musicEnabled;
 
-	int randChoice0;
+	int glassBreakCount;
 	int randChoice01;
 
 	int randChoice;
 	int randChoice2;
-	int randChoice3;
+	int glassBreakChoice;
 
 	public static bool switchMusic2;
 
@@ -218,13 +218,13 @@ public class AudioManager : MonoBehaviour {
 	{
 		// The null check uses the index from the previous call, then a new index from 0 to 1 is
 		// drawn. glassBreak needs at least 2 clips.
-		if(glassBreak[randChoice3] && audioEnabled)
+		if(glassBreak[glassBreakChoice] && audioEnabled)
 		{
-			randChoice3 = Random.Range (0,2);
-			GlassBreakPlayer.clip = glassBreak[randChoice3];
+			glassBreakChoice = Random.Range (0,2);
+			GlassBreakPlayer.clip = glassBreak[glassBreakChoice];
 			GlassBreakPlayer.Play ();
 
-			randChoice0++;
+			glassBreakCount++;
 		}
 	}
 
