@@ -32,7 +32,7 @@ public class Gameplay : MonoBehaviour {
 	public static int playerScore;
 	public static int playerBestScore;
 	float timedButtons;
-	private bool timedButtons1;
+	private bool timingButtons;
 
 
 
@@ -79,9 +79,9 @@ public class Gameplay : MonoBehaviour {
 
 	public static bool slowBackMusic;
 
-	void Shrink()
+	void TimeButtons()
 	{
-		timedButtons1 = true;
+		timingButtons = true;
 	} 
 
 	// Use this for initialization
@@ -124,7 +124,7 @@ public class Gameplay : MonoBehaviour {
 
 
 		//This is for the timer for showing the game over buttons
-		if (timedButtons1) {
+		if (timingButtons) {
 			// After a round ends, the game-over buttons wait at least half a second so the final
 			// collision frame is seen before the menu appears.
 			timedButtons += Time.deltaTime;
@@ -145,7 +145,7 @@ public class Gameplay : MonoBehaviour {
 						
 						
 						
-						timedButtons1 = false;
+						timingButtons = false;
 						timedButtons = 0;
 						
 						SaveManager.showAd++;
@@ -189,7 +189,7 @@ public class Gameplay : MonoBehaviour {
 							
 							
 							
-							timedButtons1 = false;
+							timingButtons = false;
 							timedButtons = 0;
 
 							timedButtonsAdDelay = false;
@@ -205,7 +205,7 @@ public class Gameplay : MonoBehaviour {
 				
 
 
-					timedButtons1 = false;
+					timingButtons = false;
 					timedButtons = 0;
 				}
 			}
@@ -541,7 +541,7 @@ public class Gameplay : MonoBehaviour {
 			
 			// Going back to the main menu sets collided, which lets RoundEnd run if a round was
 			// still in play.
-			timedButtons1 = false;
+			timingButtons = false;
 			timedButtons = 0;
 			collided = true;
 			
@@ -559,7 +559,7 @@ public class Gameplay : MonoBehaviour {
 	
 	public void RoundEnd()
 	{
-		Shrink();
+		TimeButtons();
 		
 		gameOn = false;
 		
